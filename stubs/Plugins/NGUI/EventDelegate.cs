@@ -1,6 +1,7 @@
 // Stand-in for NGUI's EventDelegate: a callback, or a target MonoBehaviour and a method name found by reflection.
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 [System.Serializable]
@@ -53,7 +54,14 @@ public class EventDelegate
 			MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
 			if (m != null)
 			{
-				m.Invoke(target, null);
+				try
+				{
+					m.Invoke(target, null);
+				}
+				catch (TargetInvocationException e)
+				{
+					ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				}
 				return true;
 			}
 		}
