@@ -214,9 +214,11 @@ public class OBMEREX_AudioManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Audio
 
 	OBMEREX_AudioObject _PlayMusic( string audioId )
 	{
-		if( m_Music != null )
+		// One music at a time: the one playing, or still fading out, stops at once.
+		OBMEREX_CategoryData data = GetCategory( Category.BGM );
+		foreach( OBMEREX_AudioObject audio in data.playList.ToArray() )
 		{
-			StopAudio( GetCategory( Category.BGM ), m_Music, 0f );
+			StopAudio( data, audio, 0f );
 		}
 		m_Music = _Play( audioId, Category.BGM, 1f, 0f, 0f );
 		return m_Music;
