@@ -32,18 +32,12 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public float speed { get; set; } = 1f;
 		public float time { get; set; }
-		public float weight { get; set; } = 1f;
 
 		public float length
 		{
 			get { return clip.length; }
 		}
 
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 
 		public bool enabled
 		{
@@ -85,10 +79,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetClipCount()
-		{
-			return m_states.Count;
-		}
 
 		public bool isPlaying
 		{
@@ -146,10 +136,6 @@ namespace UnityEngine
 			return state;
 		}
 
-		public void CrossFade(string animation)
-		{
-			Play(animation);
-		}
 
 		public void Rewind()
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset types: ScriptableObject, TextAsset, AudioClip, Sprite, Texture, Mesh and MeshFilter (no rendering, no sound).
+// Stand-in for Unity's asset types: ScriptableObject, TextAsset, AudioClip, Sprite, Mesh and MeshFilter (no rendering, no sound).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -52,25 +52,10 @@ namespace UnityEngine
 		public float length { get; set; }
 	}
 
-	public class Texture : Object
-	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-	}
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; set; }
-		public Rect rect { get; set; }
 	}
 
 	public sealed class Mesh : Object
@@ -78,7 +63,6 @@ namespace UnityEngine
 		Vector3[] m_vertices = new Vector3[0];
 		Color[] m_colors = new Color[0];
 		Vector2[] m_uv = new Vector2[0];
-		int[] m_triangles = new int[0];
 
 		public Vector3[] vertices
 		{
@@ -92,11 +76,6 @@ namespace UnityEngine
 			set { m_colors = (Color[])(value ?? new Color[0]).Clone(); }
 		}
 
-		public Color32[] colors32
-		{
-			get { return Array.ConvertAll(m_colors, c => (Color32)c); }
-			set { m_colors = Array.ConvertAll(value ?? new Color32[0], c => (Color)c); }
-		}
 
 		public Vector2[] uv
 		{
@@ -104,20 +83,11 @@ namespace UnityEngine
 			set { m_uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
 		}
 
-		public int[] triangles
-		{
-			get { return (int[])m_triangles.Clone(); }
-			set { m_triangles = (int[])(value ?? new int[0]).Clone(); }
-		}
 
-		public int vertexCount
-		{
-			get { return m_vertices.Length; }
-		}
 
 		internal Mesh Copy()
 		{
-			return new Mesh { name = name + " Instance", m_vertices = m_vertices, m_colors = m_colors, m_uv = m_uv, m_triangles = m_triangles };
+			return new Mesh { name = name + " Instance", m_vertices = m_vertices, m_colors = m_colors, m_uv = m_uv };
 		}
 	}
 

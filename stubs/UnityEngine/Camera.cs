@@ -8,24 +8,7 @@ namespace UnityEngine
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public int cullingMask = -1;
-		public float depth;
 
-		public static Camera main
-		{
-			get
-			{
-				foreach (Object o in Engine.FindLive(typeof(Camera)))
-				{
-					Camera c = (Camera)o;
-					if (c.m_enabled && c.tag == "MainCamera")
-					{
-						return c;
-					}
-				}
-				return null;
-			}
-		}
 
 		public float aspect
 		{
@@ -46,8 +29,6 @@ namespace UnityEngine
 			Camera s = (Camera)src;
 			orthographic = s.orthographic;
 			orthographicSize = s.orthographicSize;
-			cullingMask = s.cullingMask;
-			depth = s.depth;
 		}
 	}
 

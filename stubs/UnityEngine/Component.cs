@@ -48,10 +48,6 @@ namespace UnityEngine
 			return m_gameObject.GetComponent<T>();
 		}
 
-		public T[] GetComponents<T>()
-		{
-			return m_gameObject.GetComponents<T>();
-		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{
@@ -190,21 +186,8 @@ namespace UnityEngine
 			Coroutines.Stop(this, c => true);
 		}
 
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(InvokeLater(methodName, time));
-		}
 
-		IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Messages.Send(this, methodName, null);
-		}
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 
 	/// <summary>Finds message methods by name on any access level, the most-derived declaration first.</summary>

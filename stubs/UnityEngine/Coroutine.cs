@@ -22,7 +22,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_done;
-		internal bool m_allow = true;
 
 		public bool isDone
 		{
@@ -34,11 +33,6 @@ namespace UnityEngine
 			get { return m_done ? 1f : 0f; }
 		}
 
-		public bool allowSceneActivation
-		{
-			get { return m_allow; }
-			set { m_allow = value; }
-		}
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -62,6 +62,7 @@ namespace UnityEngine
 			Application.persistentDataPath = string.IsNullOrEmpty(path) ? Path.Combine(Environment.CurrentDirectory, "save") : path;
 			PlayerPrefs.Load();
 			Handheld.IndicatorShown = false;
+			Social.Active = null;
 			Resetting?.Invoke();
 		}
 
@@ -211,10 +212,6 @@ namespace UnityEngine
 			while (s_loads.Count > 0)
 			{
 				var load = s_loads[0];
-				if (!load.op.m_allow)
-				{
-					break;
-				}
 				s_loads.RemoveAt(0);
 				DoLoad(load.name, load.additive);
 				load.op.m_done = true;

@@ -139,10 +139,6 @@ namespace UnityEngine
 			return InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
 		}
 
-		public T[] GetComponents<T>()
-		{
-			return m_components.Where(c => c is T && !c.m_destroyed).Cast<T>().ToArray();
-		}
 
 		internal IEnumerable<Component> InChildren(Type type, bool includeInactive)
 		{
@@ -201,9 +197,5 @@ namespace UnityEngine
 			}
 		}
 
-		public static GameObject Find(string name)
-		{
-			return Engine.SceneObjects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
-		}
 	}
 }

@@ -59,7 +59,6 @@ namespace UnityEngine
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -131,40 +130,10 @@ namespace UnityEngine
 			return new Quaternion(-q.x, -q.y, -q.z, q.w);
 		}
 
-		/// <summary>Unity's order: z, then x, then y (degrees).</summary>
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			return Axis(0f, 1f, 0f, y) * Axis(1f, 0f, 0f, x) * Axis(0f, 0f, 1f, z);
-		}
 
-		public static Quaternion Euler(Vector3 e)
-		{
-			return Euler(e.x, e.y, e.z);
-		}
 
-		static Quaternion Axis(float ax, float ay, float az, float degrees)
-		{
-			double h = degrees * Math.PI / 360.0;
-			float s = (float)Math.Sin(h);
-			return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(h));
-		}
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				double sx = 2.0 * (w * x - y * z);
-				float ex = (float)(Math.Asin(Math.Clamp(sx, -1.0, 1.0)) * 180.0 / Math.PI);
-				float ey = (float)(Math.Atan2(2.0 * (w * y + x * z), 1.0 - 2.0 * (x * x + y * y)) * 180.0 / Math.PI);
-				float ez = (float)(Math.Atan2(2.0 * (w * z + x * y), 1.0 - 2.0 * (x * x + z * z)) * 180.0 / Math.PI);
-				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
-			}
-		}
 
-		static float Wrap(float a)
-		{
-			return a < 0f ? a + 360f : a;
-		}
 	}
 
 	public static class Mathf
@@ -172,11 +141,9 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Asin(float f) { return (float)Math.Asin(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int f) { return Math.Abs(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -184,8 +151,6 @@ namespace UnityEngine
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -207,10 +172,6 @@ namespace UnityEngine
 			return min + (float)s_random.NextDouble() * (max - min);
 		}
 
-		public static float value
-		{
-			get { return (float)s_random.NextDouble(); }
-		}
 	}
 
 	[Serializable]
@@ -241,10 +202,6 @@ namespace UnityEngine
 			this.direction = direction.normalized;
 		}
 
-		public Vector3 GetPoint(float distance)
-		{
-			return origin + direction * distance;
-		}
 	}
 
 	public struct RaycastHit

@@ -145,7 +145,7 @@ namespace UnityEngine
 			{
 				Engine.s_suspend--;
 			}
-			if (Engine.s_suspend == 0 && !root.m_asset)
+			if (Engine.s_suspend == 0 && Engine.s_building == 0 && !root.m_asset)
 			{
 				Engine.Activate(root);
 			}

@@ -13,9 +13,7 @@ namespace UnityEngine
 		static int s_frame;
 
 		public static float time { get; private set; }
-		public static float timeScale { get; set; } = 1f;
-		public static float deltaTime { get { return Step * timeScale; } }
-		public static float unscaledDeltaTime { get { return Step; } }
+		public static float deltaTime { get { return Step; } }
 		public static int frameCount { get { return s_frame; } }
 		public static float realtimeSinceStartup { get { return s_frame * Step; } }
 
@@ -23,7 +21,6 @@ namespace UnityEngine
 		{
 			s_frame = 0;
 			time = 0f;
-			timeScale = 1f;
 		}
 
 		internal static void Advance()
@@ -33,14 +30,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum LogType
-	{
-		Error,
-		Assert,
-		Warning,
-		Log,
-		Exception,
-	}
 
 	public static class Debug
 	{
@@ -96,7 +85,6 @@ namespace UnityEngine
 		internal static string s_loadedLevelName = string.Empty;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string persistentDataPath { get; internal set; }
 		public static string loadedLevelName { get { return s_loadedLevelName; } }
@@ -209,31 +197,10 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			return s_values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
-		}
 
-		public static void SetInt(string key, int value)
-		{
-			SetString(key, value.ToString(CultureInfo.InvariantCulture));
-		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return s_values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-		}
 
-		public static void SetFloat(string key, float value)
-		{
-			SetString(key, value.ToString("R", CultureInfo.InvariantCulture));
-		}
 
-		public static void DeleteKey(string key)
-		{
-			s_values.Remove(key);
-			Save();
-		}
 
 		public static void DeleteAll()
 		{
@@ -306,10 +273,6 @@ namespace UnityEngine
 			return Array.IndexOf(s_names, layerName);
 		}
 
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < s_names.Length ? s_names[layer] ?? string.Empty : string.Empty;
-		}
 
 		public static int GetMask(params string[] layerNames)
 		{

@@ -47,17 +47,7 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return m_localRotation.eulerAngles; }
-			set { m_localRotation = Quaternion.Euler(value); }
-		}
 
 		static Vector3 Divide(Vector3 a, Vector3 b)
 		{
@@ -123,19 +113,6 @@ namespace UnityEngine
 			return m_children[index];
 		}
 
-		public Transform Find(string name)
-		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
-			{
-				t = t.m_children.Find(c => c.name == part);
-				if (t == null)
-				{
-					return null;
-				}
-			}
-			return t;
-		}
 
 		public IEnumerator GetEnumerator()
 		{
