@@ -33,7 +33,8 @@ public static class HostGame
 				Engine.Run(seconds);
 				return new List<string> { "waited " + arg + " s" };
 			case "click":
-				return new List<string> { Click(arg) };
+				(string name, int which) = Numbered(arg);
+				return new List<string> { Click(name, which) };
 			case "mouse":
 				Engine.PressMouse();
 				Engine.Step();
@@ -48,14 +49,7 @@ public static class HostGame
 				Engine.Step();
 				return new List<string> { "touch released" };
 			case "gui":
-				string caption = arg;
-				int nth = 1;
-				int space = arg.LastIndexOf(' ');
-				if (space > 0 && int.TryParse(arg.Substring(space + 1), out int n))
-				{
-					caption = arg.Substring(0, space);
-					nth = n;
-				}
+				(string caption, int nth) = Numbered(arg);
 				Engine.PressGui(caption, nth);
 				Engine.Step();
 				return new List<string> { "pressed gui " + caption + (nth > 1 ? " #" + nth : string.Empty) };
@@ -66,10 +60,21 @@ public static class HostGame
 		}
 	}
 
-	/// <summary>Clicks the active UI object of that name, through the UI cameras.</summary>
-	public static string Click(string name)
+	/// <summary>Splits "NAME N" into the name and N (1 when no number ends it).</summary>
+	static (string, int) Numbered(string arg)
 	{
-		GameObject go = Engine.SceneObjects.LastOrDefault(o => o.name == name && o.activeInHierarchy);
+		int space = arg.LastIndexOf(' ');
+		if (space > 0 && int.TryParse(arg.Substring(space + 1), out int n))
+		{
+			return (arg.Substring(0, space), n);
+		}
+		return (arg, 1);
+	}
+
+	/// <summary>Clicks the nth active UI object of that name (in creation order), through the UI cameras.</summary>
+	public static string Click(string name, int nth = 1)
+	{
+		GameObject go = Engine.SceneObjects.Where(o => o.name == name && o.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
 		if (go == null)
 		{
 			return "no active object named " + name;
