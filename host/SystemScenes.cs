@@ -41,7 +41,7 @@ public static class SystemScenes
 		Camera camera = Build.Add<Camera>(cam);
 		UICamera uiCamera = Build.Add<UICamera>(cam, ("eventReceiverMask", Mask("System")));
 		GameObject fade = Build.Obj("Fade", cam.transform);
-		UISprite fadeSprite = Build.Add<UISprite>(fade);
+		UISprite fadeSprite = Build.Add<UISprite>(fade, ("spriteName", "UI_Common_Fade"));
 		fadeSprite.alpha = 0f;
 		OBMEREX_UIFade uiFade = Build.Add<OBMEREX_UIFade>(fade, ("m_fade_sprite", fadeSprite));
 		fade.SetActive(false);
@@ -95,7 +95,7 @@ public static class SystemScenes
 	{
 		GameObject root = Build.Obj("Popup", null, "System");
 		GameObject back = Build.Obj("PopupBack", root.transform);
-		Build.Add<UISprite>(back);
+		Build.Add<UISprite>(back, ("spriteName", "UI_Common_PopupBack"));
 		Build.Add<TweenAlpha>(back, ("duration", 0.25f)).enabled = false;
 		GameObject window = Build.Obj("PopupWindow", root.transform);
 		Build.Add<TweenScale>(window, ("duration", 0.25f)).enabled = false;
@@ -122,7 +122,8 @@ public static class SystemScenes
 		GameObject root = Build.Obj("MOB_Boot");
 		Build.Add<MOB_Boot>(root);
 		GameObject logo = Build.Obj("Logo", root.transform);
-		Build.Anim(logo, ("Take 001", 3f));
+		// MOB_Boot starts it (PlayQueued) and only then sets playAutomatically.
+		Build.Anim(logo, ("Take 001", 3f)).playAutomatically = false;
 	}
 
 	/// <summary>The title: controller and view on one object, its UI camera, the four buttons with localized labels, a random sprite.</summary>
