@@ -32,7 +32,7 @@ namespace UnityEngine
 
 		internal static void Press(string caption, int nth)
 		{
-			s_pressCaption = caption;
+			s_pressCaption = caption.Trim();
 			s_pressNth = nth;
 			s_armed = false;
 		}
@@ -58,7 +58,7 @@ namespace UnityEngine
 			Engine.GuiButtons = s_buttons;
 		}
 
-		/// <summary>Records a button caption; true once for the caption the host pressed.</summary>
+		/// <summary>Records a button caption; true once for the caption the host pressed (spaces around it ignored).</summary>
 		internal static bool Button(string caption)
 		{
 			if (!s_inPass)
@@ -66,9 +66,10 @@ namespace UnityEngine
 				return false;
 			}
 			s_buttons.Add(caption);
-			s_seen.TryGetValue(caption, out int n);
-			s_seen[caption] = ++n;
-			if (s_armed && caption == s_pressCaption && n == s_pressNth)
+			string key = caption.Trim();
+			s_seen.TryGetValue(key, out int n);
+			s_seen[key] = ++n;
+			if (s_armed && key == s_pressCaption && n == s_pressNth)
 			{
 				s_pressCaption = null;
 				s_armed = false;
