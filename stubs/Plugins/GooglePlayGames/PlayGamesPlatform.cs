@@ -12,9 +12,9 @@ namespace GooglePlayGames
 
 		public static bool DebugLogEnabled;
 
-		/// <summary>Achievement id → progress reported (the highest), for tests.</summary>
+		/// <summary>Achievement id → last progress reported, for tests.</summary>
 		public Dictionary<string, double> Progress = new Dictionary<string, double>();
-		/// <summary>Leaderboard id → score reported (the highest), for tests.</summary>
+		/// <summary>Leaderboard id → last score reported, for tests.</summary>
 		public Dictionary<string, long> Scores = new Dictionary<string, long>();
 
 		readonly PlayGamesLocalUser mUser;
@@ -98,8 +98,7 @@ namespace GooglePlayGames
 			bool ok = mUser.authenticated;
 			if (ok)
 			{
-				double old;
-				Progress[achievementID] = Progress.TryGetValue(achievementID, out old) ? Math.Max(old, progress) : progress;
+				Progress[achievementID] = progress;
 			}
 			Later.Do(() => callback?.Invoke(ok));
 		}
@@ -110,8 +109,7 @@ namespace GooglePlayGames
 			bool ok = mUser.authenticated;
 			if (ok)
 			{
-				long old;
-				Scores[board] = Scores.TryGetValue(board, out old) ? Math.Max(old, score) : score;
+				Scores[board] = score;
 			}
 			Later.Do(() => callback?.Invoke(ok));
 		}

@@ -63,7 +63,7 @@ public static class GoogleIAB
 }
 
 /// <summary>Stand-in for Prime31's GoogleIABManager: the billing answers, as static events.</summary>
-#pragma warning disable 0067 // the game subscribes to every event; this store never has cause to raise some of them
+#pragma warning disable 0414 // the game subscribes to every event; this store never has cause to raise some of them
 public static class GoogleIABManager
 {
 	public static event System.Action billingSupportedEvent;
@@ -75,6 +75,23 @@ public static class GoogleIABManager
 	public static event System.Action<string> purchaseFailedEvent;
 	public static event System.Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event System.Action<string> consumePurchaseFailedEvent;
+
+	static GoogleIABManager()
+	{
+		// The listeners belong to the objects a reset forgets.
+		Engine.Resetting += () =>
+		{
+			billingSupportedEvent = null;
+			billingNotSupportedEvent = null;
+			queryInventorySucceededEvent = null;
+			queryInventoryFailedEvent = null;
+			purchaseCompleteAwaitingVerificationEvent = null;
+			purchaseSucceededEvent = null;
+			purchaseFailedEvent = null;
+			consumePurchaseSucceededEvent = null;
+			consumePurchaseFailedEvent = null;
+		};
+	}
 
 	internal static void RaiseBillingSupported()
 	{
