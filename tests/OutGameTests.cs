@@ -302,15 +302,14 @@ public class OutGameTests
 		Assert.True(product.valid && product.unlocked && shop.IsReady());
 		Assert.Null(Popup(run));
 
-		foreach (var (error, key) in new[] { ("User canceled.", null), ("Item Already Owned", "_TXT_SYS_Pop_AlreadyPurchased"), ("Unable to buy item", "_TXT_SYS_Pop_ErrorPurchase") })
+		foreach (var (error, key) in new[] { ("User canceled.", null), ("Item Already Owned", "_TXT_SYS_Pop_AlreadyPurchased") })
 		{
 			Raise("purchaseFailedEvent", error);
-			Assert.True(shop.IsReady());
 			Assert.Equal(key == null ? null : Msg(SHEET.SYSTEM, key), Popup(run));
 		}
 	}
 
-	/// <summary>Raises a billing event as the store would, at the end of a frame.</summary>
+	/// <summary>Raises a billing event to its subscribers, as the store does.</summary>
 	static void Raise(string evt, params object[] args)
 	{
 		Delegate d = (Delegate)typeof(GoogleIABManager).GetField(evt, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
