@@ -61,8 +61,8 @@ public class SystemTests
 		GameRun run = Title();
 		run.Do("click Button_Achievement");
 		run.Do("click Button_Leaderboard");
-		Assert.Contains(log, l => l.Contains("achievements"));
-		Assert.Contains(log, l => l.Contains("leaderboard"));
+		Assert.Contains("log: achievements: 0", log);
+		Assert.Contains("log: leaderboards: 0", log);
 		Assert.Equal(new[] { "hidden" }, run.Shown("indicator"));
 	}
 
@@ -109,7 +109,8 @@ public class SystemTests
 		run.Do("click PopupButton_C");
 		run.Do("wait 1");
 		Assert.Empty(run.Shown("popup"));
-		run.Do("click Button_Achievement");
+		MOB_SceneManager.Instance.LoadLevel(MOB_SceneManager.SCENE_ID.TITLE);
+		run.Do("wait 3");
 		Assert.Empty(run.Shown("popup"));
 	}
 
@@ -250,16 +251,6 @@ public class SystemTests
 		run.Do("gui SystemCameraON");
 		Assert.Equal("clicked PopupButton_C", run.Do("click PopupButton_C")[0]);
 
-		run.Do("click Button_Go");
-		run.Do("wait 3");
-		run.Do("gui UserData");
-		run.Do("gui BGM[True]");
-		Assert.False(MOB_UserData.Instance.GetOptionBGM());
-		run.Do("gui RegistScore");
-		Assert.Equal(4, MOB_UserData.Instance.GetMusicList(1).GetSaveData().GetScore(0));
-		run.Do("gui ************ Delete All SaveData ***********");
-		Assert.False(OBMEREX_EncryptedPlayerPrefs.HasKey("mUserDatas"));
-
 		run.Do("gui Social");
 		run.Do("gui ReportAchievement");
 		run.Do("gui Report LeaderBoard");
@@ -275,6 +266,16 @@ public class SystemTests
 		run.Do("gui Authenticate");
 		run.Do("wait 0.1");
 		Assert.Contains("ID = player1", run.Shown("gui"));
+
+		run.Do("click Button_Go");
+		run.Do("wait 3");
+		run.Do("gui UserData");
+		run.Do("gui BGM[True]");
+		Assert.False(MOB_UserData.Instance.GetOptionBGM());
+		run.Do("gui RegistScore");
+		Assert.Equal(4, MOB_UserData.Instance.GetMusicList(1).GetSaveData().GetScore(0));
+		run.Do("gui ************ Delete All SaveData ***********");
+		Assert.False(OBMEREX_EncryptedPlayerPrefs.HasKey("mUserDatas"));
 
 		run.Do("gui Purchase");
 		run.Do("wait 0.1");
