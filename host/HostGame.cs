@@ -55,6 +55,9 @@ public static class HostGame
 				return new List<string> { "pressed gui " + caption + (nth > 1 ? " #" + nth : string.Empty) };
 			case "show":
 				return Show();
+			case "player":
+				Environment.SetEnvironmentVariable("MOB_PLAYER_ID", arg.Length > 0 ? arg : null);
+				return new List<string> { "player for the next sign-in: " + (arg.Length > 0 ? arg : "none") };
 			default:
 				return new List<string> { "unknown command: " + words[0] };
 		}
