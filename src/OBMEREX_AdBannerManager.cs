@@ -42,6 +42,7 @@ public class OBMEREX_AdBannerManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Ad
         // The prefab must be assigned or this throws. The copy registers itself through Notify in
         // its Start, but m_banner is set here first, so Notify returns early.
         var obj = Instantiate(m_bannerPrefab.gameObject) as GameObject;
+        DontDestroyOnLoad(obj);
         obj.transform.SetPosition(0, 0, 0);
         m_banner = obj.GetComponent<OBMEREX_AdBanner>();
 
