@@ -215,7 +215,7 @@ public class SystemTests
 		run.Do("click Button_Go");
 		run.Do("wait 3");
 		Assert.Equal("Entrance", run.Shown("scene")[0]);
-		Environment.SetEnvironmentVariable("MOB_PLAYER_ID", "player2");
+		run.Do("player player2");
 		OBMEREX_SocialManager.Instance.SignOut();
 		OBMEREX_SocialManager.Instance.Authenticate();
 		run.Do("wait 3");
