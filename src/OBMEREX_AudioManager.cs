@@ -39,10 +39,15 @@ public class OBMEREX_AudioManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Audio
 	List< OBMEREX_CategoryData >	m_CategoryList;
 	OBMEREX_AudioObject			m_Music;
 
+	/// <summary>
+	/// The volume asked for by each sound started silent, given back in Start.
+	/// </summary>
+	Dictionary< OBMEREX_AudioObject, float >	m_SilentVolume = new Dictionary<OBMEREX_AudioObject, float>();
+
 
 	/// <summary>
 	/// While true, sounds start at zero volume. Set at launch so nothing is heard before the
-	/// manager's first frame; Start clears it.
+	/// manager's first frame; Start clears it and brings those sounds up to their volume.
 	/// </summary>
 	public bool PlayWithZeroVolume { get; set; }
 
@@ -115,6 +120,11 @@ public class OBMEREX_AudioManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Audio
 	protected virtual void Start()
 	{
 		PlayWithZeroVolume = false;
+		foreach( KeyValuePair< OBMEREX_AudioObject, float > silent in m_SilentVolume )
+		{
+			if( silent.Key.audioObject != null ) silent.Key.audioObject.volume = silent.Value;
+		}
+		m_SilentVolume.Clear();
 	}
 
 	//---------------------------------------------------.
@@ -184,9 +194,10 @@ public class OBMEREX_AudioManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Audio
 			return null;
 		}
 
-		float vol = ( PlayWithZeroVolume ) ? 0f : volume * data.volume;
-		audio.audioObject = AudioController.Play( audioId, vol, delay, startTime );
+		float vol = volume * data.volume;
+		audio.audioObject = AudioController.Play( audioId, ( PlayWithZeroVolume ) ? 0f : vol, delay, startTime );
 		if( audio.audioObject == null ) return null;
+		if( PlayWithZeroVolume ) m_SilentVolume[ audio ] = vol;
 
 		audio.startPlayTime	= Time.time + delay;
 		data.playList.Add( audio );
