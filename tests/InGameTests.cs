@@ -129,6 +129,7 @@ public class InGameTests
 	{
 		GameRun run = FromDifficulty(1);
 		Assert.Equal(new[] { "Stage01", "InGame_Base" }, run.Shown("scene"));
+		Assert.Equal(new[] { "hidden" }, run.Shown("ad"));
 		bool lit = false;
 		Action watch = () => lit |= Manager.GetNotePropsList().Any(p => p.m_model.activeSelf);
 		Engine.FrameEnded += watch;
