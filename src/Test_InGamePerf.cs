@@ -82,7 +82,7 @@ public class Test_InGamePerf : MonoBehaviour {
         {
             Vector3 p = m_bgList[i].transform.localPosition;
             // Moves 512 units per second and wraps at 1920, so three 640-wide pieces cycle.
-            p.x = -640 + 640 * i - (Time.time * 512 % 1920);
+            p.x = -960 + (640 * i + 320 - Time.time * 512 % 1920 + 1920) % 1920;
             m_bgList[i].transform.localPosition = p;
         }
         if (Time.frameCount % 90 == 0)

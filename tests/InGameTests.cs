@@ -218,6 +218,9 @@ public class InGameTests
 		Assert.Equal(new[] { "FPS:0" }, run.Shown("label"));
 		run.Do("wait 1");
 		Assert.Matches("^FPS:6[01]$", run.Shown("label").Single());
+		// Each piece wraps on its own, so the three stay side by side over the view.
+		run.Do("wait 1.2");
+		Assert.All(Engine.SceneObjects.Where(o => o.name.StartsWith("Bg")), o => Assert.InRange(o.transform.localPosition.x, -960f, 960f));
 	}
 
 	//----------------------------------------------------------------
