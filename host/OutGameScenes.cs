@@ -10,7 +10,7 @@ public static class OutGameScenes
 
 	public static void Register()
 	{
-		List<string[]> songs = Rows("MOB_List_Music");
+		List<string[]> songs = Build.Rows("MOB_List_Music");
 		GameObject album = Engine.BuildAsset(AlbumButton);
 		GameObject howTo = Engine.BuildAsset(HowToButton);
 		GameObject model = Engine.BuildAsset(() =>
@@ -27,7 +27,7 @@ public static class OutGameScenes
 			Tween<TweenColor>(go);
 			return go;
 		});
-		int pages = Rows("MOB_List_MessageHowToPlay").Count;
+		int pages = Build.Rows("MOB_List_MessageHowToPlay").Count;
 		for (int page = 1; page <= pages; page++)
 		{
 			string name = "UI_HowTo_Picture" + page.ToString("00");
@@ -36,21 +36,6 @@ public static class OutGameScenes
 		Engine.RegisterScene("Entrance", () => Entrance(album, howTo, model));
 		Engine.RegisterScene("DifficultyOption", () => DifficultyOption(previews));
 		Engine.RegisterScene("HowTo", () => HowTo(guide));
-	}
-
-	/// <summary>The rows of a parameter table, split at tabs.</summary>
-	static List<string[]> Rows(string table)
-	{
-		List<string[]> rows = new List<string[]>();
-		TextAsset text = Resources.Load("Param/" + table) as TextAsset;
-		foreach (string line in text.text.Split('\n'))
-		{
-			if (line.Trim().Length > 0)
-			{
-				rows.Add(line.TrimEnd('\r').Split('\t'));
-			}
-		}
-		return rows;
 	}
 
 	/// <summary>A tween that waits, disabled, until the view starts it.</summary>
@@ -156,7 +141,7 @@ public static class OutGameScenes
 		UISprite right = Build.Add<UISprite>(Build.Obj("ScrollGuideR", guides.transform));
 		Tween<TweenAlpha>(right.gameObject);
 		GameObject holder = Build.Obj("ModelHolder", r);
-		Set(view, ("m_Controller", controller), ("m_ButtonAlbumPrefab", album), ("m_ButtonHowToPlayPrefab", howTo),
+		Build.Fill(view, ("m_Controller", controller), ("m_ButtonAlbumPrefab", album), ("m_ButtonHowToPlayPrefab", howTo),
 			("m_ScrollViewGridTransform", grid.transform), ("m_model", model), ("m_Locator", Locator(r)),
 			("m_Contents01_P", Faded("Contents01_P", r)), ("m_Contents02_M", Faded("Contents02_M", r)),
 			("m_ScrollArea", area), ("m_ModelTransform", holder.transform), ("m_ScrollBar", bar),
@@ -185,7 +170,7 @@ public static class OutGameScenes
 		{
 			ScaledButton("ButtonDifficulty" + i, difficulty.transform, controller, "OnButtonDifficulty" + i);
 		}
-		Set(view, ("m_Controller", controller), ("m_Locator", Locator(r)), ("m_ArtWork", artwork),
+		Build.Fill(view, ("m_Controller", controller), ("m_Locator", Locator(r)), ("m_ArtWork", artwork),
 			("m_ButtonBack", ScaledButton("ButtonBack", r, controller, "OnButtonBack")), ("m_ButtonToggle", toggle),
 			("m_Difficulty", difficulty), ("m_Contents01_D", Faded("Contents01_D", r)), ("m_Album", album), ("m_AlbumDataText", info));
 		Button("ButtonTitle", r, controller, "OnButtonTitle");
@@ -207,19 +192,11 @@ public static class OutGameScenes
 		Build.Add<UILabel>(text);
 		Build.Add<MOB_LabelLocalizer>(text, ("__sheet_", MOB_ParamMessageManager.SHEET.HOW_TO_PLAY), ("__key_", "_TXT_HowToPlay_001"));
 		Tween<TweenAlpha>(text);
-		Set(view, ("m_Controller", controller), ("m_PageGuide", Build.Obj("PageGuide", r).transform), ("m_GuidePrefab", guide),
+		Build.Fill(view, ("m_Controller", controller), ("m_PageGuide", Build.Obj("PageGuide", r).transform), ("m_GuidePrefab", guide),
 			("m_Locator", Locator(r)), ("m_ButtonBack", ScaledButton("ButtonBack", r, controller, "OnButtonBack")),
 			("m_Contents01_H", title), ("m_HowTo_P", picture), ("m_HowTo_L", text),
 			("m_ButtonArrow_L", ScaledButton("ButtonArrow_L", r, controller, "OnButtonBackPage")),
 			("m_ButtonArrow_R", ScaledButton("ButtonArrow_R", r, controller, "OnButtonNextPage")));
 		Button("ButtonTitle", r, controller, "OnButtonTitle");
-	}
-
-	static void Set(object target, params (string field, object value)[] fields)
-	{
-		foreach (var f in fields)
-		{
-			Build.Set(target, f.field, f.value);
-		}
 	}
 }
