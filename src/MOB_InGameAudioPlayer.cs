@@ -104,11 +104,16 @@ public class MOB_InGameAudioPlayer : MonoBehaviour
 
 	/// <summary>
 	/// Anchors the clock at the audio position and the current real time; play time then advances
-	/// with real time.
+	/// with real time. The goal track follows the stage track, so its position counts from the
+	/// stage track's end.
 	/// </summary>
 	private void SyncPlayTime()
 	{
 		m_bgmPlayStartOffset = m_bgm.audioObject.audioTime;
+		if ( m_bgmState == BGMState.GoalPlaying )
+		{
+			m_bgmPlayStartOffset += GetStageBGMLength();
+		}
 		m_bgmPlayStartTime   = Time.realtimeSinceStartup;
 	}
 

@@ -116,7 +116,7 @@ public class MOB_InGameNoteMob : MOB_InGameNoteObject
 		m_state = State.Arrange;
 		m_model.SetActive(true);
 		m_moveTarget = a_place;
-		m_moveStartPosition = m_transform.localPosition;
+		m_moveStartPosition = m_transform.position;
 		m_moveEndTime = a_endTime;
 		m_moveDuration = a_endTime - m_manager.GetPlayTime();
 		PlayAnimation(m_param.animName_skip);

@@ -53,7 +53,7 @@ public class MOB_InGamePlayer : MonoBehaviour
 	public void Arrange(Transform a_place, float a_endTime)
 	{
 		m_moveTarget = a_place;
-		m_moveStartPosition = m_transform.localPosition;
+		m_moveStartPosition = m_transform.position;
 		m_moveEndTime = a_endTime;
 		// Duration is measured from the current play time. An end time at or before now gives 0 or
 		// less, and the Clamp01 below then makes the dance start at once.
@@ -78,8 +78,8 @@ public class MOB_InGamePlayer : MonoBehaviour
 	{
 		float leftTime = m_moveEndTime - m_manager.GetPlayTime();
 		float endness = Mathf.Clamp01(leftTime / m_moveDuration);
-		// Endness goes from 1 to 0, so the player moves from the start position to the target. The
-		// start is local and the target is world, so they match only under an identity parent.
+		// Endness goes from 1 to 0, so the player moves from the start position to the target, both
+		// in world space.
 		Vector3 pos = Vector3.Lerp(m_moveTarget.position, m_moveStartPosition, endness);
 		m_transform.position = pos;
 

@@ -154,6 +154,7 @@ public class MOB_InGameResult : MonoBehaviour
     public void Initialize()
     {
         this.m_state = State.Init;
+        this.m_mobNameEntryCount = 0;
         for (int i = 0; i < this.m_mobNameLabelList.Count; i++)
         {
             if (this.m_mobNameLabelList[i] == null)
@@ -176,7 +177,6 @@ public class MOB_InGameResult : MonoBehaviour
     /// </summary>
     public void EntryMobName(string a_mobName)
     {
-        // The entry count is never reset here, so names keep filling later labels across plays.
         int num = this.m_mobNameEntryCount / 2;
         UILabel uILabel = this.m_mobNameLabelList[num];
         if (this.m_mobNameEntryCount % 2 == 0)

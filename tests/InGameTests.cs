@@ -304,6 +304,36 @@ public class InGameTests
 		Vector3 place = formation.GetPlace(0).position;
 		Assert.True(Mathf.Abs(first.transform.position.x - place.x) < 20f);
 		Assert.True(Mathf.Abs(specials[0].transform.position.x - formation.GetSPPlace(0).position.x) < 20f);
+
+		// Arranged under a manager away from the origin, a member sets off from where it stands.
+		first.transform.parent.position = new Vector3(0f, 200f, 0f);
+		Vector3 from = first.transform.position;
+		first.Arrange(formation.GetPlace(1), Manager.GetPlayTime() + 1f);
+		Engine.Step();
+		Assert.True(Mathf.Abs(first.transform.position.y - from.y) < 20f);
+	}
+
+	[Fact]
+	public void PlayClockKeepsTheStageTrackWhenResumedDuringTheGoalTrack()
+	{
+		GameRun run = Straight(0);
+		MOB_InGameAudioPlayer audio = Stage.GetAudioPlayer();
+		StepUntil(() => audio.GetBGMPlayTime() > InGameScenes.BgmLength + 1f);
+		float before = audio.GetBGMPlayTime();
+		audio.gameObject.SendMessage("OnApplicationPause", false);
+		Engine.Step();
+		Assert.InRange(audio.GetBGMPlayTime(), before, before + 0.1f);
+	}
+
+	[Fact]
+	public void ResultNamesFillFromTheFirstLabelAgainAfterInitialize()
+	{
+		GameRun run = Straight(0);
+		MOB_InGameResult result = Base.GetResult();
+		result.EntryMobName("A");
+		result.Initialize();
+		result.EntryMobName("B");
+		Assert.Equal("B", Get<List<UILabel>>(result, "m_mobNameLabelList")[0].text);
 	}
 
 	[Fact]
