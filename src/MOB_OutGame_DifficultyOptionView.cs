@@ -277,10 +277,12 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
     public void OpeningAnimation()
     {
         UITweener tween;
-        // Only the locator tween reports back; the open state ends when its alpha step finishes.
-        // The other tweens run alongside it with no callback.
-        tween   = m_Locator.GetComponentInChildren<TweenScale>();
+        // Only the locator tween reports back; the open state ends when its alpha step finishes,
+        // or at once on a screen without a locator. The other tweens run alongside it with no
+        // callback.
+        tween   = ( m_Locator != null )? m_Locator.GetComponentInChildren<TweenScale>(): null;
         this.SetTweenLocatorAnime( (TweenScale)tween, true );
+        if( m_Locator == null ) this.gameObject.SendMessage( "EndOpenAnimation" );
 
         tween   = m_Album.GetComponent<TweenScale>();
         this.SetTweenScaleAnime( (TweenScale)tween, true );
@@ -310,9 +312,10 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
     {
         UITweener tween;
         // The close starts with the locator's alpha step, so EndCloseAnimation fires only after
-        // both locator steps.
-        tween   = m_Locator.GetComponentInChildren<TweenAlpha>();
+        // both locator steps, or at once on a screen without a locator.
+        tween   = ( m_Locator != null )? m_Locator.GetComponentInChildren<TweenAlpha>(): null;
         this.SetTweenLocatorAnime( (TweenAlpha)tween, false );
+        if( m_Locator == null ) this.gameObject.SendMessage( "EndCloseAnimation" );
 
         tween   = m_Album.GetComponent<TweenScale>();
         this.SetTweenScaleAnime( (TweenScale)tween, false );

@@ -155,6 +155,13 @@ public class OutGameTests
 			}
 			if (d == 2)
 			{
+				// A screen without a locator opens and closes all the same.
+				MOB_OutGame_DifficultyOptionView view = UnityEngine.Object.FindObjectOfType<MOB_OutGame_DifficultyOptionView>();
+				MOB_OutGame_DifficultyOptionController controller = UnityEngine.Object.FindObjectOfType<MOB_OutGame_DifficultyOptionController>();
+				Build.Set(view, "m_Locator", null);
+				Build.Set(controller, "m_EndOpenAnimation", false);
+				view.OpeningAnimation();
+				Assert.True((bool)Build.Get(controller, "m_EndOpenAnimation"));
 				run.Do("click ButtonBack");
 				run.Do("wait 2");
 				Assert.Equal(new[] { "Entrance" }, run.Shown("scene"));
