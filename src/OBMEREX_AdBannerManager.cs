@@ -48,10 +48,9 @@ public class OBMEREX_AdBannerManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Ad
 
         if (m_banner != null)
         {
-	        // Adds the delegates the manager's events hold right now; handlers added later do not
-	        // reach this banner.
-	        m_banner.onBannerClicked += onBannerClicked;
-	        m_banner.onBannerLoaded += onBannerLoaded;
+	        // The relays forward each banner event to whoever listens to the manager at that time.
+	        m_banner.onBannerClicked += _OnBannerClicked;
+	        m_banner.onBannerLoaded += _OnBannerLoaded;
         }
 
 		// Returns true even when the new object has no banner component.
@@ -84,8 +83,8 @@ public class OBMEREX_AdBannerManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Ad
 			return;
 		}
 		m_banner = _banner;
-		m_banner.onBannerClicked += onBannerClicked;
-		m_banner.onBannerLoaded += onBannerLoaded;
+		m_banner.onBannerClicked += _OnBannerClicked;
+		m_banner.onBannerLoaded += _OnBannerLoaded;
 	}
 	
 	public OBMEREX_AdBanner GetBanner()

@@ -42,6 +42,13 @@ public class SystemTests
 		Assert.Equal(new[] { "shown" }, run.Shown("ad"));
 		Assert.Contains("OutGame_menu", run.Shown("sound"));
 		Assert.True(OBMEREX_SocialManager.Instance.IsAuthenticated());
+
+		// A listener that comes after the banner still hears its events through the manager.
+		OBMEREX_AdBanner banner = OBMEREX_AdBannerManager.Instance.GetBanner();
+		OBMEREX_AdBanner loaded = null;
+		OBMEREX_AdBannerManager.Instance.onBannerLoaded += (sender, e) => loaded = e.banner;
+		typeof(OBMEREX_AdBanner).GetMethod("_OnBannerLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(banner, null);
+		Assert.Same(banner, loaded);
 	}
 
 	[Fact]
