@@ -273,7 +273,10 @@ public class MOB_MainSystem : OBMEREX_SingletonMonoBehaviour<MOB_MainSystem>
 	//---------------------------------------------------.
 	private static SystemLanguage GetApplicationSystemLanguage()
 	{
-		// Uses AndroidJavaClass, so this call path needs the Android runtime.
+		// AndroidJavaClass needs the Android runtime; other platforms ask Unity for the language.
+		if(Application.platform != RuntimePlatform.Android) {
+			return Application.systemLanguage;
+		}
 		var loc = new AndroidJavaClass ("java/util/Locale"); 
 		var local = loc.CallStatic<AndroidJavaObject>("getDefault"); 
 		var us = loc.GetStatic<AndroidJavaObject>("US"); 
