@@ -11,6 +11,7 @@ public class MOB_InGameEffect : MonoBehaviour
 	[SerializeField] Vector3 m_offset = Vector3.zero;
 	[SerializeField] string m_audioId = string.Empty;
 	Transform m_parent = null;
+	bool m_isParentKept = false;
 	FinishedCallback m_finishedCallback = null;
 
 	/// <summary>
@@ -48,11 +49,12 @@ public class MOB_InGameEffect : MonoBehaviour
 	{
 		this.gameObject.SetActive(true);
 
-		// The first parented play remembers the original parent so Stop can restore it; later
-		// replays keep that first parent rather than the current locator.
-		if (m_parent == null)
+		// The first parented play remembers the original parent (none at the scene root) so Stop
+		// can restore it; later replays keep that first parent rather than the current locator.
+		if (m_isParentKept == false)
 		{
 			m_parent = this.transform.parent;
+			m_isParentKept = true;
 		}
 		this.transform.parent = a_locator;
 		// Offset is applied in the locator's local space, so it rotates and scales with the
@@ -116,10 +118,11 @@ public class MOB_InGameEffect : MonoBehaviour
 			m_animationList[i].Stop();
 		}
 		// 親へ戻す.
-		if (m_parent != null)
+		if (m_isParentKept == true)
 		{
 			this.transform.parent = m_parent;
 			m_parent = null;
+			m_isParentKept = false;
 		}
 		this.gameObject.SetActive(false);
 	}

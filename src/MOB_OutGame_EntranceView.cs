@@ -263,8 +263,9 @@ public class MOB_OutGame_EntranceView : MOB_OutGameBaseView
     /// <param name="_in"></param>
     public void CharacterAnimation( bool _in )
     {
-        // The holder is switched on or off, but a new model is created under it on every call.
+        // The holder is switched on or off; a model is created under it only when it shows.
         m_ModelTransform.gameObject.SetActive( _in );
+        if( !_in ) return;
 
         GameObject model= (GameObject)Instantiate( m_model );
         model.transform.parent          = m_ModelTransform;

@@ -159,9 +159,8 @@ public class MOB_ParamMessageManager : OBMEREX_SingletonMonoBehaviour< MOB_Param
 	//--------------------------------------------------------------------------
 	public string	GetMessage( SystemLanguage _Language, SHEET sheet, string key )
 	{
-		// A count of 1 means one lookup only; with a larger count, each retry drops a trailing
-		// control character from the key.
-		return	_GetMessage( _Language, sheet, key, 1 );
+		// A count of 2 gives one retry, which drops a trailing control character from the key.
+		return	_GetMessage( _Language, sheet, key, 2 );
 	}
 
 	//--------------------------------------------------------------------------

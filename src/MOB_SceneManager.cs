@@ -57,8 +57,9 @@ public class MOB_SceneManager : OBMEREX_SingletonMonoBehaviour<MOB_SceneManager>
 			return;
 		}
 		
-		// Started by name, so StopCoroutine("_Load") can cancel it; nothing stops a load that is
-		// already running before another one starts.
+		// Started by name, so StopCoroutine("_Load") cancels a load that is still running before
+		// the new one starts.
+		StopCoroutine("_Load");
 		StartCoroutine("_Load", param);
 	}
 
