@@ -280,9 +280,8 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
         // Only the locator tween reports back; the open state ends when its alpha step finishes,
         // or at once on a screen without a locator. The other tweens run alongside it with no
         // callback.
-        tween   = ( m_Locator != null )? m_Locator.GetComponentInChildren<TweenScale>(): null;
-        this.SetTweenLocatorAnime( (TweenScale)tween, true );
         if( m_Locator == null ) this.gameObject.SendMessage( "EndOpenAnimation" );
+        else this.SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenScale>(), true );
 
         tween   = m_Album.GetComponent<TweenScale>();
         this.SetTweenScaleAnime( (TweenScale)tween, true );
@@ -313,9 +312,8 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
         UITweener tween;
         // The close starts with the locator's alpha step, so EndCloseAnimation fires only after
         // both locator steps, or at once on a screen without a locator.
-        tween   = ( m_Locator != null )? m_Locator.GetComponentInChildren<TweenAlpha>(): null;
-        this.SetTweenLocatorAnime( (TweenAlpha)tween, false );
         if( m_Locator == null ) this.gameObject.SendMessage( "EndCloseAnimation" );
+        else this.SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenAlpha>(), false );
 
         tween   = m_Album.GetComponent<TweenScale>();
         this.SetTweenScaleAnime( (TweenScale)tween, false );
