@@ -96,7 +96,7 @@ public class MOB_ParamManager : OBMEREX_SingletonMonoBehaviour< MOB_ParamManager
 	public OBMEREX_IParam_Loader	GetParam(string fileName)
 	{
 		// Returns null when no loader was registered with that file name.
-		return mLoadParam.FirstOrDefault( c => c.GetFileName( ) == fileName ) as OBMEREX_IParam_Loader;
+		return mLoadParam.FirstOrDefault( c => c.GetFileName( ) == fileName );
 	}
 
 	//--------------------------------------------------------------------------

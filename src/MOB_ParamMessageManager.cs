@@ -54,7 +54,7 @@ public class MOB_ParamMessageManager : OBMEREX_SingletonMonoBehaviour< MOB_Param
 	//--------------------------------------------------------------------------
 	public OBMEREX_IParam_Loader	GetParam( string fileName )
 	{
-		return mLoadParam.FirstOrDefault( c => c.GetFileName() == fileName ) as OBMEREX_IParam_Loader;
+		return mLoadParam.FirstOrDefault( c => c.GetFileName() == fileName );
 	}
 
 	//--------------------------------------------------------------------------

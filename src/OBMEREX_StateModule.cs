@@ -136,14 +136,14 @@ public class OBMEREX_StateModule
 		
 		// With no current state, Begin receives -1 as the previous state.
 		int pre_state     =   ( mNowState!=null ) ? mNowState.GetState() :  -1;
-		int next_prestate = mNextState.GetState();
+		int next_state = mNextState.GetState();
 		
 		// End runs before Begin and receives the incoming id; re-entering the same state still
 		// runs End then Begin and resets the timer.
 		if( mNowState != null )
 		{
 			// End Event
-			mNowState.End( next_prestate );
+			mNowState.End( next_state );
 		}
 		
 		// 新規StateData設定
