@@ -170,7 +170,7 @@ public class MOB_InGameBase : MonoBehaviour
 			{
 				case TouchPhase.Began:
 					//押した時はプレイヤーを動かしつつタップ入力通知も行う.
-					Vector3 tapPosition = GetMainCamera().ScreenToWorldPoint( (Vector3)touch.position );
+					Vector3 tapPosition = GetMainCamera().ScreenToWorldPoint( touch.position );
 	
 					//掴んでるフィンガーIDのTapはプレイヤーも動かしに行く.
 					//  ※ ２点押し問題対応
@@ -191,7 +191,7 @@ public class MOB_InGameBase : MonoBehaviour
 
 					if(  touch.fingerId == m_playerHandlingFingerId )
 					{
-						Vector3 triggerPosition = GetMainCamera().ScreenToWorldPoint( (Vector3)touch.position );
+						Vector3 triggerPosition = GetMainCamera().ScreenToWorldPoint( touch.position );
 						m_manager.MovePlayer( triggerPosition.y );
 					}
 

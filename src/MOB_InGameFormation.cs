@@ -30,8 +30,8 @@ public class MOB_InGameFormation : MonoBehaviour
 			// Each head gets a range shrunk by one interval per neighbour on each side, so heads
 			// keep their spacing. Example: three heads, interval 1 on x, limits 0 to 10 give head
 			// 0 0 to 8, head 1 1 to 9, head 2 2 to 10.
-			Vector3 min = a_min + (m_interval * (float)i);
-			Vector3 max = a_max - (m_interval * (float)((m_headList.Length - i) - 1));
+			Vector3 min = a_min + (m_interval * i);
+			Vector3 max = a_max - (m_interval * (m_headList.Length - i - 1));
 			m_headList[i].SetMoveLimit(min, max);
 		}
 	}

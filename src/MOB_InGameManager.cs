@@ -632,7 +632,7 @@ public class MOB_InGameManager
     /// </summary>
     private void UpdateMaskScale()
     {
-        float scale = (float)m_comboCount / (float)ComboMax;
+        float scale = (float)m_comboCount / ComboMax;
         m_base.UpdateMaskScale(scale);
     }
 
@@ -723,11 +723,10 @@ public class MOB_InGameManager
         }
 
         // エフェクトの再生
-        float maxYBest = targetY - HeightBestRange;
-        float minYBest = targetY + HeightBestRange;
-        // Despite the names, maxYBest is the lower bound and minYBest the upper. For a target y of
-        // 100, 68..132 is excellent and 36..164 (within HeightRange) is good.
-        bool isBest = (maxYBest <= playerY && playerY <= minYBest);
+        float minYBest = targetY - HeightBestRange;
+        float maxYBest = targetY + HeightBestRange;
+        // For a target y of 100, 68..132 is excellent and 36..164 (within HeightRange) is good.
+        bool isBest = (minYBest <= playerY && playerY <= maxYBest);
         {
             if (isBest)
             {
@@ -946,7 +945,7 @@ public class MOB_InGameManager
         UnityEngine.Camera mainCamera = m_base.GetMainCamera();
         // For an orthographic camera, size times aspect gives the half width. Props outside it
         // keep their current shown or hidden state.
-        float screenWidth = mainCamera.orthographicSize * mainCamera.aspect;
+        float screenHalfWidth = mainCamera.orthographicSize * mainCamera.aspect;
 
         // レイキャストの準備
         UnityEngine.Collider maskCollider = m_base.GetMaskCollider();
@@ -966,7 +965,7 @@ public class MOB_InGameManager
 
             var positon = noteProps.GetPosition();
 
-            if (positon.x < -screenWidth || screenWidth < positon.x)
+            if (positon.x < -screenHalfWidth || screenHalfWidth < positon.x)
             {
                 continue;
             }
@@ -1447,9 +1446,9 @@ public class MOB_InGameManager
 
                     // 結果を計算する
                     m_result = m_base.GetResult();
-                    // Time passed to the result is the remaining BGM length minus 2 s.
-                    float time = m_stage.GetAudioPlayer().GetBGMLength() - playTime - 2f;
-                    m_score = m_result.Play(rate, time);
+                    // The scroll duration passed to the result is the remaining BGM length minus 2 s.
+                    float scrollDuration = m_stage.GetAudioPlayer().GetBGMLength() - playTime - 2f;
+                    m_score = m_result.Play(rate, scrollDuration);
                 }
             }
         }
