@@ -138,16 +138,16 @@ public class MOB_InGameResult : MonoBehaviour
         }
 
         // Each label holds two names, so 5 names need ceil(5/2) = 3 labels.
-        int num = Mathf.CeilToInt((float)a_mobNameMax / 2f);
+        int labelCount = Mathf.CeilToInt(a_mobNameMax / 2f);
         // The capacity is only a hint; the list still grows to hold every label added below.
-        this.m_mobNameLabelList = new List<UILabel>(num / 2);
-        for (int i = 0; i < num; i++)
+        this.m_mobNameLabelList = new List<UILabel>(labelCount / 2);
+        for (int i = 0; i < labelCount; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(this.m_mobNameLabelTemplate.gameObject) as GameObject;
-            gameObject.transform.parent = this.m_mobNameRoot;
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localScale = Vector3.one;
-            this.m_mobNameLabelList.Add(gameObject.GetComponent<UILabel>());
+            GameObject go = UnityEngine.Object.Instantiate(this.m_mobNameLabelTemplate.gameObject) as GameObject;
+            go.transform.parent = this.m_mobNameRoot;
+            go.transform.localPosition = Vector3.zero;
+            go.transform.localScale = Vector3.one;
+            this.m_mobNameLabelList.Add(go.GetComponent<UILabel>());
         }
     }
 
@@ -177,16 +177,16 @@ public class MOB_InGameResult : MonoBehaviour
     /// </summary>
     public void EntryMobName(string a_mobName)
     {
-        int num = this.m_mobNameEntryCount / 2;
-        UILabel uILabel = this.m_mobNameLabelList[num];
+        int labelIndex = this.m_mobNameEntryCount / 2;
+        UILabel label = this.m_mobNameLabelList[labelIndex];
         if (this.m_mobNameEntryCount % 2 == 0)
         {
-            uILabel.gameObject.SetActive(true);
-            uILabel.text += a_mobName;
+            label.gameObject.SetActive(true);
+            label.text += a_mobName;
         }
         else
         {
-            uILabel.text = uILabel.text + "\n" + a_mobName;
+            label.text = label.text + "\n" + a_mobName;
         }
 
         this.m_mobNameEntryCount++;
@@ -203,68 +203,67 @@ public class MOB_InGameResult : MonoBehaviour
         this.m_mobNameScrollDuration = a_mobNameScrollDuration;
         this.m_mobNameScrollBGTweener.ResetToBeginning();
         this.m_mobNameScrollBGTweener.PlayForward();
-        float num = 0f;
+        float textWidth = 0f;
         for (int i = 0; i < this.m_mobNameLabelList.Count; i++)
         {
-            UILabel uILabel = this.m_mobNameLabelList[i];
+            UILabel label = this.m_mobNameLabelList[i];
             // Inactive labels received no names and take no room in the scroll.
-            if (!uILabel.gameObject.activeSelf)
+            if (!label.gameObject.activeSelf)
             {
             }
             else
             {
-                uILabel.transform.localPosition = new Vector3(num, 0f, 0f);
-                uILabel.MakePixelPerfect();
+                label.transform.localPosition = new Vector3(textWidth, 0f, 0f);
+                label.MakePixelPerfect();
                 // Labels are laid out left to right with a 25 unit gap between them.
-                num += uILabel.width + 25f;
+                textWidth += label.width + 25f;
             }
         }
 
-        num += this.m_mobNameScrollPivot.localPosition.x;
+        textWidth += this.m_mobNameScrollPivot.localPosition.x;
         // Visible width in UI units is the root's active height times the camera aspect, e.g. 640
         // × 16/9 ≈ 1138.
-        float num2 = this.m_uiRoot.activeHeight * this.m_camera.aspect;
-        this.m_mobNameScrollStartX = num2 / 2f;
+        float screenWidth = this.m_uiRoot.activeHeight * this.m_camera.aspect;
+        this.m_mobNameScrollStartX = screenWidth / 2f;
         // Scroll distance is the text width plus one screen, so the names start off the right edge
         // and finish off the left.
-        this.m_mobNameScrollSize = num + num2;
+        this.m_mobNameScrollSize = textWidth + screenWidth;
         Vector3 localPosition = this.m_mobNameScrollPivot.transform.localPosition;
         localPosition.x = this.m_mobNameScrollStartX;
         this.m_mobNameScrollPivot.localPosition = localPosition;
-        int num3 = 0;
+        int totalScore = 0;
         // Only as many categories are scored as there are labels; more than five labels would
         // index past ScoreFuncTable.
         for (int j = 0; j < this.m_scoreLabelList.Length; j++)
         {
-            int num4 = MOB_InGameResult.ScoreFuncTable[j].Invoke(a_accuracyRate);
-            num3 += num4;
-            this.m_scoreLabelList[j].text = num4.ToString();
+            int score = MOB_InGameResult.ScoreFuncTable[j](a_accuracyRate);
+            totalScore += score;
+            this.m_scoreLabelList[j].text = score.ToString();
         }
 
         // A total of 70 or more picks the higher result sound.
-        this.m_starAudioTrigger.audioId = ((num3 >= 70) ? "InGame_Result_70over" : "InGame_Result_70under");
-        MOB_ParamMessageManager @instance = OBMEREX_SingletonMonoBehaviour<MOB_ParamMessageManager>.Instance;
-        string message = @instance.GetMessage(MOB_ParamMessageManager.SHEET.IN_GAME, "_TXT_IN_GAME_SCORE");
-        this.m_totalScoreLabel.text = message.Replace("[SCORE]", num3.ToString());
+        this.m_starAudioTrigger.audioId = ((totalScore >= 70) ? "InGame_Result_70over" : "InGame_Result_70under");
+        string message = OBMEREX_SingletonMonoBehaviour<MOB_ParamMessageManager>.Instance.GetMessage(MOB_ParamMessageManager.SHEET.IN_GAME, "_TXT_IN_GAME_SCORE");
+        this.m_totalScoreLabel.text = message.Replace("[SCORE]", totalScore.ToString());
         if (this.m_resultCommentTable != null)
         {
             // Entries are tested in array order and the first with total <= border wins, so
             // borders must be ascending. If none match, the comment label keeps its old text.
             for (int j = 0; j < this.m_resultCommentTable.Length; j++)
             {
-                MOB_InGameResult.ResultCommentTable resultCommentTable = this.m_resultCommentTable[j];
-                if (num3 <= resultCommentTable.border)
+                MOB_InGameResult.ResultCommentTable comment = this.m_resultCommentTable[j];
+                if (totalScore <= comment.border)
                 {
                     // The message key is the keyword plus a random two-digit number from 01 to
                     // max, e.g. 03.
-                    string text = resultCommentTable.keyword + UnityEngine.Random.Range(1, resultCommentTable.max + 1).ToString("D2");
-                    this.m_resultCommentLabel.text = OBMEREX_SingletonMonoBehaviour<MOB_ParamMessageManager>.Instance.GetMessage(MOB_ParamMessageManager.SHEET.IN_GAME, text);
+                    string messageKey = comment.keyword + UnityEngine.Random.Range(1, comment.max + 1).ToString("D2");
+                    this.m_resultCommentLabel.text = OBMEREX_SingletonMonoBehaviour<MOB_ParamMessageManager>.Instance.GetMessage(MOB_ParamMessageManager.SHEET.IN_GAME, messageKey);
                     break;
                 }
             }
         }
 
-        return num3;
+        return totalScore;
     }
 
     public bool IsPlaying()
@@ -310,19 +309,19 @@ public class MOB_InGameResult : MonoBehaviour
         if (this.m_state == State.MobNameScroll)
         {
             // A zero scroll duration makes this infinite and moves straight to score announce.
-            float num = this.GetStateTimer() / this.m_mobNameScrollDuration;
-            if (num >= 1.0f)
+            float progress = this.GetStateTimer() / this.m_mobNameScrollDuration;
+            if (progress >= 1.0f)
             {
-                num = 1.0f;
+                progress = 1.0f;
                 this.m_scoreAnnounceTweener.PlayForward();
                 this.m_camera.transform.localPosition = Vector3.zero;
                 this.m_state = State.ScoreAnnounce;
             }
             else
             {
-                float num2 = this.m_mobNameScrollSize * num;
+                float scrollDistance = this.m_mobNameScrollSize * progress;
                 Vector3 localPosition = this.m_mobNameScrollPivot.localPosition;
-                localPosition.x = this.m_mobNameScrollStartX - num2;
+                localPosition.x = this.m_mobNameScrollStartX - scrollDistance;
                 this.m_mobNameScrollPivot.localPosition = localPosition;
             }
         }
