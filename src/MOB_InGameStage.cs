@@ -70,43 +70,43 @@ public class MOB_InGameStage : MonoBehaviour
             this.m_scrollStopTime = this.m_audio.GetStageBGMLength();
         }
 
-        Vector3 a_limitMin = new Vector3(-1024f, this.m_groundBottom.position.y, -512f);
-        Vector3 a_limitMax = new Vector3(1024f, this.m_groundTop.position.y, 512f);
-        this.m_formation.SetMoveLimit(a_limitMin, a_limitMax);
+        Vector3 limitMin = new Vector3(-1024f, this.m_groundBottom.position.y, -512f);
+        Vector3 limitMax = new Vector3(1024f, this.m_groundTop.position.y, 512f);
+        this.m_formation.SetMoveLimit(limitMin, limitMax);
         this.m_mobManager.heightMin = this.m_groundBottom.position.y;
         this.m_mobManager.heightMax = this.m_groundTop.position.y;
         // Difficulties past the last note chart fall back to the hardest chart present.
-        int num = Mathf.Min((int)a_difficulty, this.m_noteDataList.Length - 1);
-        this.m_playNoteData = this.m_noteDataList[num];
+        int noteDataIndex = Mathf.Min((int)a_difficulty, this.m_noteDataList.Length - 1);
+        this.m_playNoteData = this.m_noteDataList[noteDataIndex];
         this.m_mobManager.AddNote(this.m_playNoteData.list);
         // Extra background tiles to cover a 1024 unit view; with 640 wide tiles that is 2.
-        int num2 = Mathf.CeilToInt(512f * 2.0f / this.m_bgWidth);
+        int bgMarginCount = Mathf.CeilToInt(512f * 2.0f / this.m_bgWidth);
         // Tiles for the whole song's scroll plus the margin and one spare, e.g. speed 100, 60 s,
         // width 640 gives 10 + 2 + 1 = 13.
-        int num3 = Mathf.CeilToInt(this.m_bgManager.scrollSpeed * this.m_audio.GetStageBGMLength() / this.m_bgWidth) + num2 + 1;
-        List<MOB_List_Note> list = new List<MOB_List_Note>(num3);
-        for (int i = 0; i < num3; i++)
+        int bgCount = Mathf.CeilToInt(this.m_bgManager.scrollSpeed * this.m_audio.GetStageBGMLength() / this.m_bgWidth) + bgMarginCount + 1;
+        List<MOB_List_Note> bgNoteList = new List<MOB_List_Note>(bgCount);
+        for (int i = 0; i < bgCount; i++)
         {
-            MOB_List_Note mOB_List_Note = new MOB_List_Note();
-            // Times start num2/2 tiles early so the screen is filled at time zero.
-            mOB_List_Note.time = (float)(i - num2 / 2) * this.m_bgWidth / this.m_bgManager.scrollSpeed;
-            mOB_List_Note.mobType = UnityEngine.Random.Range(0, this.m_bgManager.GetNoteObjectPrefabCount());
-            mOB_List_Note.height = 0.5f;
-            list.Add(mOB_List_Note);
+            MOB_List_Note bgNote = new MOB_List_Note();
+            // Times start bgMarginCount/2 tiles early so the screen is filled at time zero.
+            bgNote.time = (i - bgMarginCount / 2) * this.m_bgWidth / this.m_bgManager.scrollSpeed;
+            bgNote.mobType = UnityEngine.Random.Range(0, this.m_bgManager.GetNoteObjectPrefabCount());
+            bgNote.height = 0.5f;
+            bgNoteList.Add(bgNote);
         }
 
-        this.m_bgManager.AddNote(list);
+        this.m_bgManager.AddNote(bgNoteList);
         this.m_propsManager.heightMin = this.m_groundBottom.position.y;
         this.m_propsManager.heightMax = this.m_groundTop.position.y;
         // A single prop is placed at the scroll stop time.
-        List<MOB_List_Note> list2 = new List<MOB_List_Note>(1);
+        List<MOB_List_Note> propsNoteList = new List<MOB_List_Note>(1);
         MOB_List_Note item = new MOB_List_Note
         {
             time = this.m_scrollStopTime,
             height = 0.5f
         };
-        list2.Add(item);
-        this.m_propsManager.AddNote(list2);
+        propsNoteList.Add(item);
+        this.m_propsManager.AddNote(propsNoteList);
     }
 
     public void Initialize()
@@ -251,12 +251,12 @@ public class MOB_InGameStage : MonoBehaviour
 
         // Play time is capped so scrolling halts once the stop time plus the offset's lead time
         // has passed.
-        float num = this.m_scrollStopTime + this.m_mobManager.scrollOffset / this.m_mobManager.scrollSpeed;
+        float scrollEndTime = this.m_scrollStopTime + this.m_mobManager.scrollOffset / this.m_mobManager.scrollSpeed;
         float playTime = this.GetPlayTime();
-        float num2 = Mathf.Min(playTime, num);
-        this.m_mobManager.SetPlayTime(num2);
-        this.m_bgManager.SetPlayTime(num2);
-        this.m_propsManager.SetPlayTime(num2);
+        float scrollTime = Mathf.Min(playTime, scrollEndTime);
+        this.m_mobManager.SetPlayTime(scrollTime);
+        this.m_bgManager.SetPlayTime(scrollTime);
+        this.m_propsManager.SetPlayTime(scrollTime);
         // The outro notice is sent once per Play, since PlayBGM clears the flag.
         if (!this.m_isOutroStart && playTime >= this.m_outroStartTime)
         {
