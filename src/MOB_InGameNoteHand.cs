@@ -38,8 +38,8 @@ public class MOB_InGameNoteHand : MOB_InGameNoteObject
 		float posInTime = m_noteTime - m_manager.GetMusicBarTime();
 		// The arm takes over a third of a second before the beat and the hand leaves a sixth of a
 		// second after it, so with a note at 10.0 those are 9.67 and 10.17.
-		float posOnTime = m_noteTime - 0.33333334f;
-		float posOutTime = m_noteTime + 0.16666667f;
+		float posOnTime = m_noteTime - MOB_InGameManager.TapTimingStart;
+		float posOutTime = m_noteTime + MOB_InGameManager.TapTimingEnd;
 		// The states are checked in order in one pass, so a large time jump can carry the hand
 		// from Init through InTime to OnTime in a single call.
 		if ((m_state == State.Init) && (playTime >= posInTime))
