@@ -128,8 +128,7 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
     /// </summary>
     void SetNextTweenScaleLocatorAnime()
     {
-        UITweener tween = m_Locator.GetComponentInChildren<TweenScale>();
-        this.SetTweenLocatorAnime( (TweenScale)tween, false );
+        this.SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenScale>(), false );
     }
 
     /// <summary>
@@ -137,8 +136,7 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
     /// </summary>
     void SetNextTweenAlphaLocatorAnime()
     {
-        UITweener tween = m_Locator.GetComponentInChildren<TweenAlpha>();
-        this.SetTweenLocatorAnime( (TweenAlpha)tween, true );
+        this.SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenAlpha>(), true );
     }
     
     void SetTweenScaleAnime( TweenScale _tween, bool _in )
@@ -296,11 +294,11 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
         this.SetTweenAlphaAnime( (TweenAlpha)tween, true );
 
         // エフェクトのセット.
-        UITweener[] diff_scale_tweens = m_Difficulty.GetComponentsInChildren<TweenScale>();
+        TweenScale[] diff_scale_tweens = m_Difficulty.GetComponentsInChildren<TweenScale>();
         for( int i = 0 ; i < diff_scale_tweens.Length ; i++ )
         {
             diff_scale_tweens[i].enabled = true;
-            this.SetTweenScaleAnime( (TweenScale)diff_scale_tweens[i], true );
+            this.SetTweenScaleAnime( diff_scale_tweens[i], true );
         }
     }
     
@@ -328,11 +326,11 @@ public class MOB_OutGame_DifficultyOptionView : MOB_OutGameBaseView
         this.SetTweenAlphaAnime( (TweenAlpha)tween, false );
 
         // エフェクトのセット.
-        UITweener[] diff_scale_tweens = m_Difficulty.GetComponentsInChildren<TweenScale>();
+        TweenScale[] diff_scale_tweens = m_Difficulty.GetComponentsInChildren<TweenScale>();
         for( int i = 0 ; i < diff_scale_tweens.Length ; i++ )
         {
             diff_scale_tweens[i].enabled = true;
-            this.SetTweenScaleAnime( (TweenScale)diff_scale_tweens[i], false );
+            this.SetTweenScaleAnime( diff_scale_tweens[i], false );
         }
     }
 }

@@ -42,13 +42,13 @@ public class MOB_OutGame_EntranceView : MOB_OutGameBaseView
     protected override void Initialize()
     {
         // タイルウィンドウ初期化.
-        UITweener[] area_scale_tweens = m_ScrollViewGridTransform.GetComponentsInChildren<TweenScale>();
+        TweenScale[] area_scale_tweens = m_ScrollViewGridTransform.GetComponentsInChildren<TweenScale>();
         foreach( TweenScale area_tween in area_scale_tweens )
         {
             // Tiles start at zero width; OpeningAnimation grows each grid child.
             area_tween.transform.SetLocalScaleX( 0f );
         }
-        UITweener[] area_alpha_tweens   = m_ScrollArea.GetComponentsInChildren<TweenAlpha>();
+        TweenAlpha[] area_alpha_tweens   = m_ScrollArea.GetComponentsInChildren<TweenAlpha>();
         foreach( TweenAlpha area_tween in area_alpha_tweens )
         {
             UIWidget    widget  = area_tween.transform.GetComponent<UIWidget>();
@@ -126,14 +126,12 @@ public class MOB_OutGame_EntranceView : MOB_OutGameBaseView
 
     void SetNextTweenScaleLocatorAnime()
     {
-        UITweener tween = m_Locator.GetComponentInChildren<TweenScale>();
-        this.SetTweenLocatorAnime( (TweenScale)tween, false );
+        this.SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenScale>(), false );
     }
 
     void SetNextTweenAlphaLocatorAnime()
     {
-        UITweener tween = m_Locator.GetComponentInChildren<TweenAlpha>();
-        this.SetTweenLocatorAnime( (TweenAlpha)tween, true );
+        this.SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenAlpha>(), true );
     }
     
     /// <summary>

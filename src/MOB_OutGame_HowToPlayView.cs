@@ -63,15 +63,15 @@ public class MOB_OutGame_HowToPlayView : MOB_OutGameBaseView
 	{
         // The ticker row is looked up by the current scene name, so each scene that shows a ticker
         // needs a matching scene_name row in the balloon table.
-        MOB_List_Balloon	eMusicParam		=	MOB_ParamManager.Instance.GetBalloon( Application.loadedLevelName );
+        MOB_List_Balloon	eBalloonParam		=	MOB_ParamManager.Instance.GetBalloon( Application.loadedLevelName );
 		OBMEREX_ScrollLabel	eScrollLabel	=	new OBMEREX_ScrollLabel(	m_Locator.GetComponentInChildren<UILabel>( ),
-																eMusicParam.limit,
+																eBalloonParam.limit,
 																0.0f				);
 		// Keys are the row's key plus a three digit index, e.g. key "abc" with key_count 3 gives
 		// "abc000", "abc001", "abc002"; a key_count of zero adds no messages.
-		for( int i = 0; i < eMusicParam.key_count; ++i )
+		for( int i = 0; i < eBalloonParam.key_count; ++i )
 		{
-			string eKey		=	eMusicParam.key + i.ToString( "000" );
+			string eKey		=	eBalloonParam.key + i.ToString( "000" );
 			string eMessage	=	MOB_ParamMessageManager.Instance.GetMessage(	MOB_ParamMessageManager.SHEET.BALLOON,
 																					eKey				);
 			// Keys with no text in the current language are skipped rather than shown as blank
@@ -132,10 +132,9 @@ public class MOB_OutGame_HowToPlayView : MOB_OutGameBaseView
 	//--------------------------------------------------------------------------
 	private void SetNextTweenScaleLocatorAnime( )
 	{
-		UITweener	tween	=	m_Locator.GetComponentInChildren<TweenScale>( );
 		// Callback named by string in callWhenFinished; renaming this method breaks the close
 		// chain.
-		SetTweenLocatorAnime( tween as TweenScale, false );
+		SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenScale>( ), false );
 	}
 
 	//--------------------------------------------------------------------------
@@ -143,10 +142,9 @@ public class MOB_OutGame_HowToPlayView : MOB_OutGameBaseView
 	//--------------------------------------------------------------------------
 	private void SetNextTweenAlphaLocatorAnime( )
 	{
-		UITweener	tween	=	m_Locator.GetComponentInChildren<TweenAlpha>( );
 		// Callback named by string in callWhenFinished; renaming this method breaks the open
 		// chain.
-		SetTweenLocatorAnime( tween as TweenAlpha, true );
+		SetTweenLocatorAnime( m_Locator.GetComponentInChildren<TweenAlpha>( ), true );
 	}
 
 	//--------------------------------------------------------------------------
@@ -317,12 +315,12 @@ public class MOB_OutGame_HowToPlayView : MOB_OutGameBaseView
 	//--------------------------------------------------------------------------
 	public void CreateGuide( int _page )
 	{
-		GameObject	mObj	=	Instantiate( m_GuidePrefab ) as GameObject;
+		GameObject	eGuide	=	Instantiate( m_GuidePrefab ) as GameObject;
 		// The name must match the "guide" plus two digit page format that SetPageGuide compares
 		// against, e.g. page 3 gives "guide03".
-		mObj.name	=	"guide" + _page.ToString( "00" );
-		mObj.transform.parent	=	m_PageGuide;
-		mObj.transform.SetLocalScale( 1.0f, 1.0f, 1.0f );
+		eGuide.name	=	"guide" + _page.ToString( "00" );
+		eGuide.transform.parent	=	m_PageGuide;
+		eGuide.transform.SetLocalScale( 1.0f, 1.0f, 1.0f );
 	}
 
 	//--------------------------------------------------------------------------
