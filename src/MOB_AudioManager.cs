@@ -74,24 +74,24 @@ public class MOB_AudioManager : OBMEREX_AudioManager
 	protected override OBMEREX_AudioObject CreateAudioData( string _id )
 	{
 		//基底実装クラスでパラメータをロードしてオブジェクトを作成
-		OBMEREX_AudioObject obj = base.CreateAudioData(_id);
-		if(obj == null)	return null;
+		OBMEREX_AudioObject _audio = base.CreateAudioData(_id);
+		if(_audio == null)	return null;
 
-		MOB_List_Audio	beapData	= GetAudioData(_id);
+		MOB_List_Audio	_audioData	= GetAudioData(_id);
 	
-		if (beapData != null)
+		if (_audioData != null)
 		{
 			//固有データをセット
-			obj.SetData(beapData);
-			obj.priority	=	beapData.priority;
+			_audio.SetData(_audioData);
+			_audio.priority	=	_audioData.priority;
 
 			if( _id.Contains("InGame_BGM_short") )
 			{
-				obj.unloadAudioOnStop = true;
+				_audio.unloadAudioOnStop = true;
 			}
 		}
 	
-		return	obj;
+		return	_audio;
 	}
 	#endregion
 

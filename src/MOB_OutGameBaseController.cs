@@ -166,11 +166,11 @@ public class MOB_OutGameBaseController : MonoBehaviour
 	protected virtual void EndState_CLOSEING( int next_state ){}
 
 	// 子ノードの処理
-	private void SetChildActive( bool flag )
+	private void SetChildActive( bool active )
 	{
 		foreach( Transform child in transform )
 		{
-			child.gameObject.SetActive( flag );
+			child.gameObject.SetActive( active );
 		}
 	}
 }

@@ -80,7 +80,7 @@ public class MOB_OutGame_EntranceController : MOB_OutGameBaseController
 
     #region State READY
     // キャラアニメーション開始処理
-    protected override void BeginState_READY( int next_state )
+    protected override void BeginState_READY( int pre_state )
     {
         m_View.CharacterAnimation( true );
     }
