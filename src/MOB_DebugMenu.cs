@@ -57,11 +57,11 @@ public class MOB_DebugMenu : OBMEREX_SingletonMonoBehaviour<MOB_DebugMenu>
 			"AdMob",
 		};
 		Rect _r3 = new Rect( Screen.width - _w*(_menu_strs.Length + 1), (_cnt+0)*_h, _w*(_menu_strs.Length), _h );
-		int _page = m_page;
+		int _prevPage = m_page;
 		m_page = GUI.Toolbar( _r3, m_page, _menu_strs );
 		_cnt++;
 
-		if( _page != m_page )
+		if( _prevPage != m_page )
 		{
 			Switch( m_page );
 		}

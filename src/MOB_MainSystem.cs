@@ -206,18 +206,18 @@ public class MOB_MainSystem : OBMEREX_SingletonMonoBehaviour<MOB_MainSystem>
 	private void ClearCameraMask()
 	{
 		if(m_cameraMask != null) {
-			var mask = new List<UICamera>();
+			var staleKeys = new List<UICamera>();
 			var keys = m_cameraMask.Keys;
 			foreach(var c in keys) {
 				// Unity's overloaded bool is false for destroyed objects, so stale keys are
 				// collected here and removed after the loop, since the dictionary cannot change
 				// while enumerating.
 				if(!c) {
-					mask.Add(c);
+					staleKeys.Add(c);
 				}
 			}
 			
-			foreach(var m in mask) {
+			foreach(var m in staleKeys) {
 				m_cameraMask.Remove(m);
 			}
 		}

@@ -37,7 +37,7 @@ public class MOB_SocialManager : OBMEREX_SocialManager
 	{
 		int			 lHeight = 22;
 		int			 sHeight = 64;
-		GUILayout.Box(string.Empty, GUILayout.Height(64));
+		GUILayout.Box(string.Empty, GUILayout.Height(sHeight));
 
 		//Color
 		GUI.color = Color.white;
