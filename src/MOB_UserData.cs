@@ -65,9 +65,8 @@ public class MOB_SaveDataUser
 		mTotalScore = mTotalScore + _score; 
 		mHitCount = (this.GetHitCount() + _hit_cnt).ToString();
 		
-		// Cast through object. It throws InvalidCastException if the singleton is not a
-		// MOB_SocialManager.
-		MOB_SocialManager smgr = (MOB_SocialManager)(object)OBMEREX_SocialManager.Instance;
+		// The cast throws InvalidCastException if the singleton is not a MOB_SocialManager.
+		MOB_SocialManager smgr = (MOB_SocialManager)OBMEREX_SocialManager.Instance;
 		
 		if( clear ){
 			// Difficulty values outside EASY..VERY_HARD report no clear achievement.
@@ -339,13 +338,13 @@ public class MOB_UserData : OBMEREX_SingletonMonoBehaviour<MOB_UserData>
 			mpCurrentUserData.SetLastLoginTime( MOB_UserData.GetNowUnixTime() );
 			
 			//他のInitializeより先に必ずすべての楽曲について初期化だけはしておく
-			List<MOB_List_Music> list = MOB_ParamManager.Instance.GetMusic();
-			foreach( MOB_List_Music m in list ){
-				var par = mpCurrentUserData.__FindMusicScore(m.music_id);
-				if( par == null ){
+			List<MOB_List_Music> music_param_list = MOB_ParamManager.Instance.GetMusic();
+			foreach( MOB_List_Music m in music_param_list ){
+				var music_score = mpCurrentUserData.__FindMusicScore(m.music_id);
+				if( music_score == null ){
 					// Slots 0..3 are EASY..VERY_HARD; MAX is not a slot. Only songs with no entry
 					// at all are filled.
-					for( int j = 0 ; j < 4 ; j++ ){
+					for( int j = 0 ; j < (int)MOB_GAME_DEFINE.MUSIC_DIFFICULTY.MAX ; j++ ){
 						mpCurrentUserData.SetMusicScore(m.music_id,j,0,false);//難易度毎に初期化
 					}
 				}
@@ -382,18 +381,18 @@ public class MOB_UserData : OBMEREX_SingletonMonoBehaviour<MOB_UserData>
 	
 	protected override void OnDebugGUI()
 	{
-		int height = 22;
-		int height2 = 64;
-GUILayout.Box(string.Empty, GUILayout.Height(height2));
+		int lHeight = 22;
+		int sHeight = 64;
+GUILayout.Box(string.Empty, GUILayout.Height(sHeight));
 GUI.color = Color.white;
 GUILayout.BeginHorizontal();
 string systemSaveData = JsonMapper.ToJson(mSystemData);
-GUILayout.Box(systemSaveData, GUILayout.Height(height2));
+GUILayout.Box(systemSaveData, GUILayout.Height(sHeight));
 
 bool bgm = GetOptionBGM();
 if (GUILayout.Button("BGM[" + bgm.ToString () + "]"
 ,
- GUILayout.Height(height2)
+ GUILayout.Height(sHeight)
 ))
 {
     SetOptionBGM(!bgm);
@@ -401,7 +400,7 @@ if (GUILayout.Button("BGM[" + bgm.ToString () + "]"
 bool se = GetOptionSE();
 if (GUILayout.Button("SE[" + se.ToString () + "]"
 ,
- GUILayout.Height(height2)
+ GUILayout.Height(sHeight)
 ))
 {
     SetOptionSE(!se);
@@ -412,8 +411,7 @@ GUI.color = new Color(0.8f,1.0f,0.8f,1.0f);
 foreach( MOB_SaveDataUser savedataUser in mUserDatas )
 {
 	GUILayout.BeginHorizontal();
-	string s = JsonMapper.ToJson(savedataUser);
-	GUILayout.Box(s, GUILayout.Height(height));
+	GUILayout.Box(JsonMapper.ToJson(savedataUser), GUILayout.Height(lHeight));
 	GUILayout.EndHorizontal();
 }
 
@@ -424,23 +422,23 @@ foreach( MOB_SaveDataUser savedataUser in mUserDatas )
 		MOB_SaveDataUserMusicScore save_data = userdataMusic.GetSaveData();
 		
 		GUI.color = new Color(0.8f,0.8f,1.0f,1.0f);
-		GUILayout.Box( JsonMapper.ToJson(music_param ) , GUILayout.Height(height) );
+		GUILayout.Box( JsonMapper.ToJson(music_param ) , GUILayout.Height(lHeight) );
 		GUI.color = new Color(1.0f,0.8f,1.0f,1.0f);
-		GUILayout.Box( JsonMapper.ToJson(save_data ) , GUILayout.Height(height) );
+		GUILayout.Box( JsonMapper.ToJson(save_data ) , GUILayout.Height(lHeight) );
 		GUI.color = new Color(0.8f,1.0f,1.0f,1.0f);
-		GUILayout.Box( "IsStoreContent=" + userdataMusic.IsStoreContent() + " : IsUnlocked=" + userdataMusic.IsUnlocked() , GUILayout.Height(height) );
+		GUILayout.Box( "IsStoreContent=" + userdataMusic.IsStoreContent() + " : IsUnlocked=" + userdataMusic.IsUnlocked() , GUILayout.Height(lHeight) );
 	}
 
 	if( mpCurrentUserData != null ){
-		string text = "";
-		text = text + "TotalScore[" + mpCurrentUserData.GetTotalScore() + "]";
-		text = text + "PlayCount[" + mpCurrentUserData.GetPlayCount() + "]";
-		text = text + "HitCount[" + mpCurrentUserData.GetHitCount() + "]";
-		GUILayout.Box( text , GUILayout.Height(height) );
+		string info = "";
+		info = info + "TotalScore[" + mpCurrentUserData.GetTotalScore() + "]";
+		info = info + "PlayCount[" + mpCurrentUserData.GetPlayCount() + "]";
+		info = info + "HitCount[" + mpCurrentUserData.GetHitCount() + "]";
+		GUILayout.Box( info , GUILayout.Height(lHeight) );
 	}
 	if(GUILayout.Button("RegistScore"
 		,
-		 GUILayout.Height(height2)
+		 GUILayout.Height(sHeight)
 	))
 	{
 		// Records a real play: song 1, EASY, score 4, 3 hits, cleared. It reports achievements and
@@ -450,7 +448,7 @@ foreach( MOB_SaveDataUser savedataUser in mUserDatas )
 
 	if(GUILayout.Button(" ************ Delete All SaveData *********** "
 		,
-		 GUILayout.Height(height2)
+		 GUILayout.Height(sHeight)
 	))
 	{
 		// Memory is untouched, so the next save writes the current data back.
